@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
@@ -57,35 +58,25 @@ namespace ZenviVexAdminBusinessCore.Website
 
         public async Task<string> Exclusive(int count, int companyId) => Reply.Of(await Exclusives(count, companyId).ToListAsync());
 
-        public async Task<string> AuthorStock(int companyId) => Reply.Of(await db.Books.Where(b => b.CompanyId == companyId)
-            .GroupBy(b => new { b.Author.Id, b.Author.Name }).Select(g => new StockWithCount { Id = g.Key.Id, Name = g.Key.Name, Count = g.Count() }).ToListAsync());
+        // One StockWithCount per author, publisher or subject of the company's books.
+        private async Task<string> Stock(int companyId, Expression<Func<Books, NamedEntity>> owner) =>
+            Reply.Of(await db.Books.Where(b => b.CompanyId == companyId).Select(owner).GroupBy(o => new { o.Id, o.Name })
+                .Select(g => new StockWithCount { Id = g.Key.Id, Name = g.Key.Name, Count = g.Count() }).ToListAsync());
 
-        public async Task<string> PublicationStock(int companyId) => Reply.Of(await db.Books.Where(b => b.CompanyId == companyId)
-            .GroupBy(b => new { b.Publisher.Id, b.Publisher.Name }).Select(g => new StockWithCount { Id = g.Key.Id, Name = g.Key.Name, Count = g.Count() }).ToListAsync());
+        public Task<string> AuthorStock(int companyId) => Stock(companyId, b => b.Author);
+        public Task<string> PublicationStock(int companyId) => Stock(companyId, b => b.Publisher);
+        public Task<string> SubjectStock(int companyId) => Stock(companyId, b => b.Subject);
 
-        public async Task<string> SubjectStock(int companyId) => Reply.Of(await db.Books.Where(b => b.CompanyId == companyId)
-            .GroupBy(b => new { b.Subject.Id, b.Subject.Name }).Select(g => new StockWithCount { Id = g.Key.Id, Name = g.Key.Name, Count = g.Count() }).ToListAsync());
+        // The owner's name with its books; no result when the owner is unknown.
+        private async Task<string> WiseBook<T>(NamedEntity owner, Expression<Func<Books, bool>> ownedBy, int companyId) where T : WiseBook, new() =>
+            Reply.Of(owner == null ? null : new T { Id = owner.Id, Name = owner.Name, Books = await CompanyBooks(companyId).Where(ownedBy).ToListAsync() });
 
-        public async Task<string> AuthorWiseBook(long id, int companyId)
-        {
-            var author = await db.Authors.FindAsync(id);
-            return Reply.Of(author == null ? null : new AuthorWiseBook
-                { Id = author.Id, Name = author.Name, Books = await CompanyBooks(companyId).Where(b => b.AuthorId == id).ToListAsync() });
-        }
-
-        public async Task<string> PublicationWiseBook(long id, int companyId)
-        {
-            var publisher = await db.Publishers.FindAsync(id);
-            return Reply.Of(publisher == null ? null : new PublicationWiseBook
-                { Id = publisher.Id, Name = publisher.Name, Books = await CompanyBooks(companyId).Where(b => b.PublisherId == id).ToListAsync() });
-        }
-
-        public async Task<string> SubjectWiseBook(long id, int companyId)
-        {
-            var subject = await db.Subjects.FindAsync(id);
-            return Reply.Of(subject == null ? null : new SubjectWiseBook
-                { Id = subject.Id, Name = subject.Name, Books = await CompanyBooks(companyId).Where(b => b.SubjectId == id).ToListAsync() });
-        }
+        public async Task<string> AuthorWiseBook(long id, int companyId) =>
+            await WiseBook<AuthorWiseBook>(await db.Authors.FindAsync(id), b => b.AuthorId == id, companyId);
+        public async Task<string> PublicationWiseBook(long id, int companyId) =>
+            await WiseBook<PublicationWiseBook>(await db.Publishers.FindAsync(id), b => b.PublisherId == id, companyId);
+        public async Task<string> SubjectWiseBook(long id, int companyId) =>
+            await WiseBook<SubjectWiseBook>(await db.Subjects.FindAsync(id), b => b.SubjectId == id, companyId);
 
         public async Task<string> GetCartList(string ids)
         {
