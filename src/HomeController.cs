@@ -194,13 +194,13 @@ namespace ValleVan.Controllers
         public async Task<IActionResult> BookDetail(long Id, string Name)
         {
             ViewBag.Stock = "active";
-            Books list = new Books();
+            Books book = new Books();
             ResponseModel response = JsonConvert.DeserializeObject<ResponseModel>(await _IBooks.GetDataById(Id));
             if (response.IsSuccess)
             {
-                list = JsonConvert.DeserializeObject<Books>(response.Data);
+                book = JsonConvert.DeserializeObject<Books>(response.Data);
             }
-            return View(list);
+            return View(book);
         }
 
         [Route("view-cart")]
@@ -273,8 +273,8 @@ namespace ValleVan.Controllers
             // PaginatedList.Create gets the total row count from the service, so TotalPages and
             // HasNextPage come from the whole result set, not from the one page in lst. For
             // example, with 45 matches and PageSize 10, page 2 still reports 5 pages.
-            var passengers = PaginatedList<Books>.Create(query, PageNumber, PageSize,OutputList.Item2);
-            if (passengers.Count > 0)
+            var page = PaginatedList<Books>.Create(query, PageNumber, PageSize,OutputList.Item2);
+            if (page.Count > 0)
             {
                 // ResponseModel is a controller field, but ASP.NET Core creates a new controller
                 // for each request, so IsSuccess begins false here. It turns true only when this
@@ -284,15 +284,15 @@ namespace ValleVan.Controllers
             // The page is serialized into Data as a JSON string inside the JSON result. The client
             // reads that string and posts it back to LoadPaginatedBooksData, which turns it back
             // into a list of books.
-            ResponseModel.Data = JsonConvert.SerializeObject(passengers);
+            ResponseModel.Data = JsonConvert.SerializeObject(page);
             return Json(new
             {
                 entity = ResponseModel,
-                totalPages = passengers.TotalPages,
-                pageNumber = passengers.PageIndex,
-                recordCount = passengers.RecordCount,
-                hasNextPage = passengers.HasNextPage,
-                hasPreviousPage = passengers.HasPreviousPage
+                totalPages = page.TotalPages,
+                pageNumber = page.PageIndex,
+                recordCount = page.RecordCount,
+                hasNextPage = page.HasNextPage,
+                hasPreviousPage = page.HasPreviousPage
             });
         }
 
