@@ -269,11 +269,10 @@ namespace ValleVan.Controllers
             // Item1 is the service's JSON array of books for this page. If it were the literal
             // "null", lst would be null and AsQueryable would throw.
             var lst = JsonConvert.DeserializeObject<List<Books>>(OutputList.Item1);
-            var query = lst.AsQueryable();
             // PaginatedList.Create gets the total row count from the service, so TotalPages and
             // HasNextPage come from the whole result set, not from the one page in lst. For
             // example, with 45 matches and PageSize 10, page 2 still reports 5 pages.
-            var page = PaginatedList<Books>.Create(query, PageNumber, PageSize,OutputList.Item2);
+            var page = PaginatedList<Books>.Create(lst.AsQueryable(), PageNumber, PageSize,OutputList.Item2);
             if (page.Count > 0)
             {
                 // ResponseModel is a controller field, but ASP.NET Core creates a new controller
